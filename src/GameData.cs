@@ -40,7 +40,7 @@ public class GameData
 	public int PlayerBoughtTractorNum = 0;
 	public bool IsAllMapUnlocked = false;
 	
-	public CAMERA_MODE CurrentPlayCameraMode = CAMERA_MODE.TYPE_BEHIND;
+	public CAMERA_MODE CurrentPlayCameraMode = CAMERA_MODE.LEFT;
 	
 	public GameData()
 	{

@@ -53,7 +53,7 @@ public class GameMain : MonoBehaviour
 		ca.target = CameraTargerTractorList[gM.mGameData.PlayerBoughtTractorNum];
 		CarSmoothFollow csf = (CarSmoothFollow)FindObjectOfType(typeof(CarSmoothFollow));
 		csf.target = CameraTargerTractorList[gM.mGameData.PlayerBoughtTractorNum];
-		if (gM.mCurrentPlayCameraMode == CAMERA_MODE.TYPE_BEHIND)
+		if (gM.mCurrentPlayCameraMode == CAMERA_MODE.LEFT)
 		{
 			ca.enabled = true;
 			csf.enabled = false;

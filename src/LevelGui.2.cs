@@ -614,32 +614,32 @@ public class LevelGui : MonoBehaviour
     {
         // Coin purchases are passed to GlobalMain as in-app commands. This class does not change
         // the coin count itself.
-        gM.HandleCommand((int)InAppCommands.Coinshop01, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_1, null);
     }
 
     public void OnClick_CoinshopCoin02()
     {
-        gM.HandleCommand((int)InAppCommands.Coinshop02, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_2, null);
     }
 
     public void OnClick_CoinshopCoin03()
     {
-        gM.HandleCommand((int)InAppCommands.Coinshop03, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_3, null);
     }
 
     public void OnClick_CoinshopCoin04()
     {
-        gM.HandleCommand((int)InAppCommands.Coinshop04, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_4, null);
     }
 
     public void OnClick_CoinshopCoin05()
     {
-        gM.HandleCommand((int)InAppCommands.Coinshop05, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_5, null);
     }
 
     public void OnClick_CoinshopCoin06()
     {
-        gM.HandleCommand((int)InAppCommands.Coinshop06, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_6, null);
     }
     /* ___________ Properties and local methods.____________ */
 

@@ -254,32 +254,32 @@ public class MainMenu : MonoBehaviour
 	
 	public void  OnClick_CoinshopCoin01()
 	{
-		gM.HandleCommand(CONTROL_CMD_ID.COINPACK_1, null);
+		gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_1, null);
 	}
 	
 	public void  OnClick_CoinshopCoin02()
 	{
-		gM.HandleCommand(CONTROL_CMD_ID.COINPACK_2, null);
+		gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_2, null);
 	}
 	
 	public void  OnClick_CoinshopCoin03()
 	{
-		gM.HandleCommand(CONTROL_CMD_ID.COINPACK_3, null);
+		gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_3, null);
 	}
 	
 	public void  OnClick_CoinshopCoin04()
 	{
-		gM.HandleCommand(CONTROL_CMD_ID.COINPACK_4, null);
+		gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_4, null);
 	}
 	
 	public void  OnClick_CoinshopCoin05()
 	{
-		gM.HandleCommand(CONTROL_CMD_ID.COINPACK_5, null);
+		gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_5, null);
 	}
 	
 	public void  OnClick_CoinshopCoin06()
 	{
-		gM.HandleCommand(CONTROL_CMD_ID.COINPACK_6, null);
+		gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_6, null);
 	}
 
 	//OPTIONS EVENTS

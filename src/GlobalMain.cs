@@ -283,7 +283,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
 
             if (GameNavigation.CurrentState == GAME_STATE.NONE)
             {
-                GameNavigation.SetGameState(GAME_STATE.MAINMENU);
+                GameNavigation.CurrentState = GAME_STATE.MAINMENU;
             }
 
             EnableBannerAndIntersitialAds();

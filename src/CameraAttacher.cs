@@ -29,11 +29,17 @@ public class CameraAttacher : MonoBehaviour
 			gM.OnPlayStartEndGong += new PlayStartEndGong(PlayGongStartEnd);
 			gM.OnPlayButtonClick += new PlayButtonClick(PlayCkickSound);
 			
-			ambientSound.volume = gM.mGameData.MusicValue / 100f;
-			coinTakenSound.volume = gM.mGameData.SoundFxValue / 100f;
-			raceEndSound.volume = gM.mGameData.SoundFxValue / 100f;
-			gongSound.volume = gM.mGameData.SoundFxValue / 100f;
-			buttonSound.volume = gM.mGameData.SoundFxValue / 100f;
+			SetSoundVolume();
+		}
+	}
+	
+	public void SetSoundVolume() {
+		if(gM != null) {
+			ambientSound.volume = gM.mGameData.MusicValue;
+			coinTakenSound.volume = gM.mGameData.SoundFxValue;
+			raceEndSound.volume = gM.mGameData.SoundFxValue;
+			gongSound.volume = gM.mGameData.SoundFxValue;
+			buttonSound.volume = gM.mGameData.SoundFxValue;
 		}
 	}
 	

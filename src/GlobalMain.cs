@@ -173,6 +173,10 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
         set
         {
             mGameData.PlayerCoins = value;
+            if (OnPlayerCoinsChanged != null)
+            {
+                OnPlayerCoinsChanged();
+            }
         }
     }
 
@@ -577,7 +581,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
         {
             Debug.Log("purchaseSucceeded. call tapjoy AwardTapPoints(" + coins + ")");
             mGameData.PlayerBoughtCoins += coins;
-            mGameData.PlayerCoins += coins;
+            PlayerCoins += coins;
             mGameData.IsPlayerPayedAtOnce = true;
             mGameData.SaveGameData();
             isIntersitialEnabled = false;
@@ -606,7 +610,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
         {
             Debug.Log("purchase refund success. Coins: " + coins);
             mGameData.PlayerBoughtCoins -= coins;
-            mGameData.PlayerCoins -= coins;
+            PlayerCoins -= coins;
             mGameData.IsPlayerPayedAtOnce = true;
             mGameData.SaveGameData();
             

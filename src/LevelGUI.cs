@@ -342,7 +342,7 @@ public class LevelGUI : MonoBehaviour
     public void OnBackButtonClicked()
     {
         //Detach event listener
-        if (GameNavigation.LastState == GAME_STATE.INGAME_OPTIONS)
+        if (GameNavigation.CurrentState == GAME_STATE.INGAME_OPTIONS)
         {
             DetachOptionsEventListener();
 
@@ -582,12 +582,6 @@ public class LevelGUI : MonoBehaviour
             }
             else
             {
-                //Increment next free level nr only when it's availbable         
-                if (gM.IsNextLevelAvailable)
-                {
-                    gM.SelectedLevelNr++;
-                }
-
                 if (null != gM)
                 {
                     gM.ShowInterstitial();

@@ -389,7 +389,7 @@ public class LevelGui : MonoBehaviour
     {
         // Settings are written to storage once, when leaving the options panel, and only if
         // something changed there.
-        if (GameNavigation.LastState == GAME_STATE.INGAME_OPTIONS)
+        if (GameNavigation.CurrentState == GAME_STATE.INGAME_OPTIONS)
         {
             DetachOptionsEventListener();
             //Save changes to settings.
@@ -585,11 +585,6 @@ public class LevelGui : MonoBehaviour
             }
             else
             {
-                // Leaving after a purchase moves the selection to the next track when one is
-                // unlocked.
-                if (gM.IsNextLevelAvailable)
-                    gM.SelectedLevelNr++;
-
                 GameNavigation.SetGameState(GAME_STATE.LEVEL_SELECTOR);
 
                 Application.LoadLevelAsync("Main");

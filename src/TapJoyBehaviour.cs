@@ -22,14 +22,13 @@ public class TapJoyBehaviour : MonoBehaviour
 	
 	public void Start()				
 	{
-		
+		InitTapJoyPlugin();
 	}
 	
 	
 	
 	/// <summary>
-	/// Must be called explicitly; Start is empty, so nothing connects until some other script calls
-	/// this.
+	/// Called from Start: sets the plugin's callback handler and, on Android, connects.
 	/// </summary>
 	public void InitTapJoyPlugin()
 	{

@@ -12,18 +12,22 @@ namespace AssemblyCSharp
 
 		public static void DEBUG(string tag, string message)
 		{
+			WriteLogEntry("DEBUG", tag, message);
 		}
 
 		public static void INFO(string tag, string message)
 		{
+			WriteLogEntry("INFO", tag, message);
 		}
 
 		public static void ERROR(string tag, string message)
 		{
+			WriteLogEntry("ERROR", tag, message);
 		}
 
 		private static void WriteLogEntry(string type, string tag, string message)
 		{
+			UnityEngine.Debug.Log(type + " [" + tag + "] " + message);
 		}
 
 		

@@ -457,8 +457,6 @@ public class MainMenu : MonoBehaviour
 			
 			// Unlocking all also sets the bought tractor count to 2.
 			gM.PlayerBoughtTractorNum = 2;
-			// Data for every level in the current list is unlocked, but only the item list on the
-			// shown side is refreshed.
 			UnlockAllMaps();
 					
 			gM.mGameData.SaveGameData();
@@ -880,34 +878,26 @@ public class MainMenu : MonoBehaviour
 	
 	private void UnlockAllMaps()
 	{
-		foreach (LevelData item in gM.mGameData.CurrentLevelDataList)
-		{
-			item.IsLocked = false;
-		}
+		gM.mGameData.UnlockAllMaps();
 		
-		if(gM.IsReverseTrackSelected)
+		foreach (GameObject item in levelReverseSelectionItemList)
 		{
-			foreach (GameObject item in levelReverseSelectionItemList)
+			TrackItemBehaviour tIB = item.GetComponent<TrackItemBehaviour>();
+			
+			if(tIB != null)
 			{
-				TrackItemBehaviour tIB = item.GetComponent<TrackItemBehaviour>();
-				
-				if(tIB != null)
-				{
-					tIB.IsLocked(false);
-				}
+				tIB.IsLocked(false);
 			}
 		}
-		else
+		
+		foreach (GameObject item in levelNormalSelectionItemList)
 		{
-			foreach (GameObject item in levelNormalSelectionItemList)
+			TrackItemBehaviour tIB = item.GetComponent<TrackItemBehaviour>();
+			
+			if(tIB != null)
 			{
-				TrackItemBehaviour tIB = item.GetComponent<TrackItemBehaviour>();
-				
-				if(tIB != null)
-				{
-					tIB.IsLocked(false);
-				}
-			}	
+				tIB.IsLocked(false);
+			}
 		}
 	}
 	

@@ -458,6 +458,7 @@ public class MainMenu : MonoBehaviour
 			// Unlocking all also sets the bought tractor count to 2.
 			gM.PlayerBoughtTractorNum = 2;
 			UnlockAllMaps();
+			UpdatePlayUnlockButtonsState();
 					
 			gM.mGameData.SaveGameData();
 		}
@@ -503,6 +504,7 @@ public class MainMenu : MonoBehaviour
 			}
 			
 			UpdatePlayerCoinsUI();
+			UpdatePlayUnlockButtonsState();
 		
 			gM.mGameData.SaveGameData();
 		}

@@ -57,8 +57,7 @@ namespace Example
 				case "send":
 					return Send(Find(words[1]), words[2], words.Length > 3 ? rest : null);
 				case "trigger":
-					Find(words[1]).SendMessage("OnTriggerEnter", Find(words[2]).GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
-					return words[1] + " was entered by " + words[2];
+					return Trigger(Find(words[1]), Find(words[2]));
 				case "set":
 					return Set(Find(words[1]), words[2], rest);
 				case "get":
@@ -123,6 +122,16 @@ namespace Example
 			}
 			target.SendMessage(method, value);
 			return "sent " + method + " to " + target.name;
+		}
+
+		/// <summary>As physics would: only between enabled colliders on active objects.</summary>
+		static string Trigger(GameObject target, GameObject other)
+		{
+			Collider collider = target.GetComponent<Collider>(), otherCollider = other.GetComponent<Collider>();
+			if (!target.activeInHierarchy || !other.activeInHierarchy || !collider.enabled || !otherCollider.enabled)
+				return "no trigger: " + target.name + " or " + other.name + " has no collider on";
+			target.SendMessage("OnTriggerEnter", otherCollider, SendMessageOptions.DontRequireReceiver);
+			return target.name + " was entered by " + other.name;
 		}
 
 		static string Set(GameObject target, string member, string text)

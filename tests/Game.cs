@@ -39,6 +39,32 @@ static class Game
 		Start();
 	}
 
+	/// <summary>Quits and starts again on the same save folder.</summary>
+	public static void Restart()
+	{
+		string saveFolder = Application.persistentDataPath;
+		Reset();
+		Application.persistentDataPath = saveFolder;
+		Start();
+	}
+
+	/// <summary>A fresh game on the first race, past the tutorial.</summary>
+	public static void Race()
+	{
+		Fresh();
+		Run("send MainMenu OnPlayButtonClick", "send MainMenu OnPlaySelectedMap", "send LevelGUI OnTutorialWindowClicked");
+	}
+
+	public static string SavePath { get { return Path.Combine(Application.persistentDataPath, "SmartRacer.dat"); } }
+
+	/// <summary>What the save file holds, read as the game reads it.</summary>
+	public static GameData Saved()
+	{
+		GameData data = new GameData();
+		data.LoadGameData();
+		return data;
+	}
+
 	/// <summary>Runs host commands, one frame after each.</summary>
 	public static void Run(params string[] commands)
 	{
@@ -46,7 +72,11 @@ static class Game
 			Assert.DoesNotContain("error", Host.Run(command));
 	}
 
-	public static void Frames(int count) { Run("frames " + count); }
+	public static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+			Engine.Frame(Host.FrameSeconds);
+	}
 
 	public static GlobalMain Global { get { return GameObject.Find("GlobalMain").GetComponent<GlobalMain>(); } }
 

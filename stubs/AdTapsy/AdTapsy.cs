@@ -9,7 +9,7 @@ public static class AdTapsy
 	internal static int rewardedVideoAmount;
 	internal static bool prePopupEnabled, postPopupEnabled, testMode;
 	internal static int interstitialsShown, rewardedVideosShown;
-	static bool adOpen;
+	internal static bool adOpen;
 
 	public static void StartSessionAndroid(string androidAppId)
 	{

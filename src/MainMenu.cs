@@ -88,6 +88,7 @@ public class MainMenu : MonoBehaviour
 		{
 			// Set gM.
 			gM = gMObject.GetComponent<GlobalMain>();
+			gM.OnPlayerCoinsChanged += new Action(OnPlayerCoinsChanged);
 		}
 		
 		// Find the gameSettings object.
@@ -155,13 +156,6 @@ public class MainMenu : MonoBehaviour
 		PositionToActualLevelItem();
 		
 		UpdatePlayUnlockButtonsState();
-		
-		if(gM != null)
-		{ 
-			// A new delegate of the same method is added on every visit to the selector, so
-			// repeated visits can subscribe more than once.
-			gM.OnPlayerCoinsChanged += new Action(OnPlayerCoinsChanged);
-		}
 	}
 	
 	public void OnPlayerCoinsChanged()

@@ -128,18 +128,14 @@ public class RaceTests
 	{
 		Game.Race();
 		CarControll car = Game.Get<CarControll>("Tractor1");
-		WheelRpm(300);
-		Game.Frames(1);
-		Assert.Equal(1, car.CurrentGear);
-		WheelRpm(650);
-		Game.Frames(1);
-		Assert.Equal(3, car.CurrentGear);
-		WheelRpm(50);
-		Game.Frames(1);
-		Assert.Equal(1, car.CurrentGear);
-		WheelRpm(1000);
-		Game.Frames(1);
-		Assert.Equal(1, car.CurrentGear);
+		// Up to the lowest gear under the maximum, down to the highest over the minimum; with none
+		// that fits the gear stays and the throttle is cut.
+		foreach ((float rpm, int gear) in new[] { (300f, 1), (650f, 3), (50f, 1), (1000f, 1) })
+		{
+			WheelRpm(rpm);
+			Game.Frames(1);
+			Assert.Equal(gear, car.CurrentGear);
+		}
 		Assert.Equal(0f, car.speedButtons);
 	}
 

@@ -73,13 +73,8 @@ namespace Example
 			menu.MessagesPanelLabel = Label("MessageLabel", menu.nguiMessagePanel);
 			menu.LoadintTrackLabel = Label("LoadingLabel", menu.nguiLoadingPanel);
 
-			GameObject options = menu.nguiOptionsMenu;
-			menu.nguiSoundFxSlider = Create("SoundFxSlider", options).AddComponent<UISlider>();
-			menu.nguiMusicSlider = Create("MusicSlider", options).AddComponent<UISlider>();
-			menu.nguiToggleHQTerrain = Create("HQTerrainToggle", options).AddComponent<UIToggle>();
-			menu.nguiToggleTiltSteering = Create("TiltSteeringToggle", options).AddComponent<UIToggle>();
-			menu.nguiTiltSteeringContainer = Create("TiltContainer", options);
-			menu.nguiTiltSlider = Create("TiltSlider", menu.nguiTiltSteeringContainer).AddComponent<UISlider>();
+			OptionsWidgets(menu.nguiOptionsMenu, out menu.nguiSoundFxSlider, out menu.nguiMusicSlider, out menu.nguiToggleHQTerrain,
+				out menu.nguiToggleTiltSteering, out menu.nguiTiltSteeringContainer, out menu.nguiTiltSlider);
 
 			GameObject tracks = menu.nguiTrackSelectionMenu;
 			menu.nguiToggleReverseSelector = Create("ReverseToggle", tracks).AddComponent<UIToggle>();
@@ -207,13 +202,8 @@ namespace Example
 			gui.nguiTurnLeftButton = Create("TurnLeftButton", ingame);
 			gui.nguiTurnRightButton = Create("TurnRightButton", ingame);
 
-			GameObject options = gui.nguiOptionsPanel;
-			gui.soundFxVolumeSlider = Create("SoundFxSlider", options).AddComponent<UISlider>();
-			gui.musicVolumeSlider = Create("MusicSlider", options).AddComponent<UISlider>();
-			gui.hqTerrainToggle = Create("HQTerrainToggle", options).AddComponent<UIToggle>();
-			gui.tiltSteeringTogle = Create("TiltSteeringToggle", options).AddComponent<UIToggle>();
-			gui.nguiTiltSteeringContainer = Create("TiltContainer", options);
-			gui.tiltSteeringSlider = Create("TiltSlider", gui.nguiTiltSteeringContainer).AddComponent<UISlider>();
+			OptionsWidgets(gui.nguiOptionsPanel, out gui.soundFxVolumeSlider, out gui.musicVolumeSlider, out gui.hqTerrainToggle,
+				out gui.tiltSteeringTogle, out gui.nguiTiltSteeringContainer, out gui.tiltSteeringSlider);
 
 			GameObject finish = gui.nguiRaceFinishPanel;
 			gui.levelStarSpriteList = Enumerable.Range(0, 4).Select(i => Create("Stars" + i, finish)).ToArray();
@@ -234,6 +224,18 @@ namespace Example
 			gui.OfferTractorPriceLabel = Label("PriceLabel", offer);
 			gui.OfferGuyOfferMessageLabel = Label("MessageLabel", offer);
 			gui.OfferYourCoinsLabel = Label("YourCoinsLabel", offer);
+		}
+
+		/// <summary>The options panel's widgets, the same in the menu and in the race.</summary>
+		static void OptionsWidgets(GameObject panel, out UISlider soundFx, out UISlider music, out UIToggle hqTerrain,
+			out UIToggle tiltSteering, out GameObject tiltContainer, out UISlider tilt)
+		{
+			soundFx = Create("SoundFxSlider", panel).AddComponent<UISlider>();
+			music = Create("MusicSlider", panel).AddComponent<UISlider>();
+			hqTerrain = Create("HQTerrainToggle", panel).AddComponent<UIToggle>();
+			tiltSteering = Create("TiltSteeringToggle", panel).AddComponent<UIToggle>();
+			tiltContainer = Create("TiltContainer", panel);
+			tilt = Create("TiltSlider", tiltContainer).AddComponent<UISlider>();
 		}
 
 		static GameObject Create(string name, GameObject parent = null, bool active = true, string tag = "Untagged")

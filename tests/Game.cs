@@ -89,11 +89,6 @@ static class Game
 
 	public static bool Active(string path) { return Object(path).activeInHierarchy; }
 
-	public static object Private(object target, string field)
-	{
-		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-	}
-
 	static void SetStatic(Type type, string field, object value)
 	{
 		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);

@@ -910,8 +910,6 @@ public class MainMenu : MonoBehaviour
 		{
 			mMenuPressed = true;
 			
-			// Outside the main menu Escape goes back to PervState, but skips the options save and
-			// listener detaching done by OnBackButtonCLick.
 			if(mMenuPressed && !GameNavigation.IsInGameMode())
 			{
 				if(GameNavigation.CurrentState == GAME_STATE.MAINMENU)
@@ -920,8 +918,7 @@ public class MainMenu : MonoBehaviour
 				}
 				else
 				{
-					GameNavigation.SetGameState(GameNavigation.PervState);
-					UpdateGUILayout();
+					OnBackButtonCLick();
 				}
 			}
 		}

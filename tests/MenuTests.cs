@@ -51,6 +51,17 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void EscapeDoesWhatBackDoes()
+	{
+		Game.Fresh();
+		Game.Run("send MainMenu OnOptionsButtonClick", "set MusicSlider value 0.3", "key Escape", "set MusicSlider value 0.1");
+		Assert.Equal(0.3f, Game.Saved().MusicValue, 3);
+		Assert.Equal(0.3f, Game.Get<AudioSource>("MainMusic").volume, 3);
+		Game.Run("send MainMenu OnPlayButtonClick", "send MainMenu OnCoinshopButtonClick", "key Escape");
+		Assert.Equal(GAME_STATE.LEVEL_SELECTOR, GameNavigation.CurrentState);
+	}
+
+	[Fact]
 	public void EscapeOnTheMainMenuQuitsAndQuittingSaves()
 	{
 		Game.Fresh();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using UnityEngine;
 using AssemblyCSharp;
@@ -876,17 +877,7 @@ public class MainMenu : MonoBehaviour
 	{
 		gM.mGameData.UnlockAllMaps();
 		
-		foreach (GameObject item in levelReverseSelectionItemList)
-		{
-			TrackItemBehaviour tIB = item.GetComponent<TrackItemBehaviour>();
-			
-			if(tIB != null)
-			{
-				tIB.IsLocked(false);
-			}
-		}
-		
-		foreach (GameObject item in levelNormalSelectionItemList)
+		foreach (GameObject item in levelReverseSelectionItemList.Concat(levelNormalSelectionItemList))
 		{
 			TrackItemBehaviour tIB = item.GetComponent<TrackItemBehaviour>();
 			

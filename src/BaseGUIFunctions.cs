@@ -432,9 +432,8 @@ public class BaseGUIFunctions : MonoBehaviour {
 			{
 				if (IsSliderSet)
 				{
-					// Movement is taken in screen pixels against an offset in design units, so the
-					// knob moves 1/aspect as fast as the pointer when aspect isn't 1.
-					float xOffset = Event.current.mousePosition.x - mLastMousePos.x;
+					// Movement in screen pixels becomes design units, so the knob follows the pointer.
+					float xOffset = (Event.current.mousePosition.x - mLastMousePos.x) / aspect;
 					float fCalcOffset = btnOffset + xOffset;
 					// The result is clamped to 0 to 100; a zero width difference between track and
 					// knob divides by zero.

@@ -153,7 +153,7 @@ public class GuiHelperTests
 	}
 
 	[Fact]
-	public void ASliderDraggedPastItsEndsStopsAt0And100()
+	public void ASliderFollowsTheDragAtAnyScaleAndStopsAt0And100()
 	{
 		BaseGUIFunctions gui = Gui();
 		bool dragging = false;
@@ -168,6 +168,15 @@ public class GuiHelperTests
 		Input.SetMouseButton(0, false);
 		gui.ShowGUISlider(0, ref dragging, "slider_track", "slider_knob", new GUIStyle(), 100, 300);
 		Assert.False(dragging);
+
+		// At twice the design size the knob follows the pointer: 52 pixels are 26 units, 10 %.
+		Screen.width = 2048;
+		Screen.height = 1536;
+		Input.SetMousePosition(new Vector2(470, 600));
+		Input.SetMouseButton(0, true);
+		gui.ShowGUISlider(50, ref dragging, "slider_track", "slider_knob", new GUIStyle(), 100, 300);
+		Input.SetMousePosition(new Vector2(522, 600));
+		Assert.Equal(60f, gui.ShowGUISlider(50, ref dragging, "slider_track", "slider_knob", new GUIStyle(), 100, 300), 3);
 	}
 
 	[Fact]

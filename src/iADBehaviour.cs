@@ -14,7 +14,7 @@ public class iADBehaviour : MonoBehaviour
 	public float BannerRefreshTime = 60.0f;
 	
 	/// <summary>
-	/// Starting above BannerRefreshTime makes the first OnGUI show the banner at once instead of
+	/// Starting above BannerRefreshTime makes the first Update show the banner at once instead of
 	/// waiting a full period.
 	/// </summary>
 	private float lastDisplayTime = 1000;
@@ -57,10 +57,9 @@ public class iADBehaviour : MonoBehaviour
 	public bool IsBannerEnabled { get { return _IsBannerEnabled; } }
 
     /// <summary>
-    /// OnGUI can run several times per frame, so Time.deltaTime may be added more than once per
-    /// frame and the real period can be shorter than BannerRefreshTime.
+    /// Runs once a frame, so Time.deltaTime is added once and the period is BannerRefreshTime.
     /// </summary>
-    public void OnGUI()
+    public void Update()
 	{
 		if (! _IsBannerEnabled)
 			return;

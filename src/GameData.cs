@@ -74,11 +74,10 @@ public class GameData
 
 	public void UnlockNextLevel()
 	{
-		// Only normal-track levels unlock; the last level gets nothing after it. This clears the
-		// lock of SelectedLevelNr itself, not of SelectedLevelNr + 1.
+		// Only normal-track levels unlock; the last level gets nothing after it.
 		if (SelectedLevelNr < CurrentLevelDataList.Count - 1 && IsReverseTrackSelected == false)
 		{
-			CurrentLevelDataList[SelectedLevelNr].IsLocked = false;
+			CurrentLevelDataList[SelectedLevelNr + 1].IsLocked = false;
 			SaveGameData();
 		}
 	}

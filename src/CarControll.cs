@@ -123,7 +123,7 @@ public class CarControll : MonoBehaviour {
 			}
 			// Without steering input the wheel eases back toward centre by 0.1 a frame and snaps
 			// to zero within 0.1, so it never swings back and forth past zero.
-			if (!bSteerLeft && !bSteerRight && steerButtons != 0.0f)
+			if (!bSteerLeft && !bSteerRight && steerButtons != 0.0f && Input.GetAxis("Horizontal") == 0)
 			{
 				if (steerButtons > 0.0f)
 				{

@@ -97,7 +97,7 @@ public class RaceTests
 		Assert.Equal(800f / 1750 + 1, Game.Get<AudioSource>("Tractor1").pitch, 3);
 
 		Game.Run("send LevelGUI OnBrakeReleased", "axis Vertical 0", "axis Horizontal -0.5");
-		Assert.Equal(-10f, front.steerAngle, 3);
+		Assert.Equal(-12.5f, front.steerAngle, 3);
 		Assert.Equal(60f, back.brakeTorque);
 		Game.Run("axis Vertical 1", "axis Horizontal 0");
 		Game.Frames(10);

@@ -450,8 +450,8 @@ public class CarControll : MonoBehaviour {
 		
 		if (bPause == false)
 		{
-			// Tilt sideways becomes steering, scaled by sensitivity times 5; a reading within
-			// ±0.01 counts as level and centres the wheel.
+			// Tilt sideways becomes steering, scaled by sensitivity times 5 and held to -1..1; a
+			// reading within ±0.01 counts as level and centres the wheel.
 			float fAccelerationLeftRight = -mLastAccelerationEvent.x * (gM.TiltSensitivity * 5);
 			if (fAccelerationLeftRight < -0.01f || fAccelerationLeftRight > 0.01f)
 			{
@@ -463,7 +463,7 @@ public class CarControll : MonoBehaviour {
 				{
 					bSteerRight = true;
 				}
-				steerButtons = -fAccelerationLeftRight;
+				steerButtons = Mathf.Clamp(-fAccelerationLeftRight, -1.0f, 1.0f);
 			}
 			else
 			{

@@ -30,7 +30,7 @@ public class TrackItemBehaviour : MonoBehaviour {
 	#endregion Properties
 
 	void Awake() {
-		LockImage.SetActive(!_isLocked);
+		LockImage.SetActive(_isLocked);
 		ReverseLogoImage.SetActive(_isReverse);
 	}
 	

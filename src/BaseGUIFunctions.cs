@@ -66,6 +66,7 @@ public class BaseGUIFunctions : MonoBehaviour {
 	public void CalculateScreenScaleAspect()
 	{
 		float oldAspect = aspect;
+		int oldHeight = ScHeight;
 		
 		if (ScWidth != Screen.width || ScHeight != Screen.height)
 		{
@@ -77,9 +78,8 @@ public class BaseGUIFunctions : MonoBehaviour {
 				aspect = (float)ScHeight / (float)initH;
 		}
 		
-		// Fonts are reconfigured only when the scale changes; a new resolution with the same scale
-		// keeps the current fonts.
-		if ( oldAspect != aspect )
+		// Fonts are reconfigured when the scale or the screen height changes.
+		if ( oldAspect != aspect || oldHeight != ScHeight )
 		{
 			ConfigureFontSkins();
 		}
@@ -199,6 +199,7 @@ public class BaseGUIFunctions : MonoBehaviour {
 		labelStyle.alignment = TextAnchor.MiddleCenter;
 		labelStyle.fixedHeight = fixedHeight * aspect;
 		GUI.Label(new Rect(0, 0, itemRect.width * aspect, itemRect.height * aspect), text);  		
+		labelStyle.fixedHeight = 0;
 		GUI.EndGroup();
 	}
 	
@@ -211,7 +212,7 @@ public class BaseGUIFunctions : MonoBehaviour {
 		GUIStyle labelStyle = GUI.skin.GetStyle("Label");
 		labelStyle.normal.textColor = textColor;
 		labelStyle.alignment = TextAnchor.MiddleCenter;
-		// Resets the fixed height that the overload above may have left on the shared style.
+		// Clears any fixed height left on the shared style.
 		labelStyle.fixedHeight = 0;
 		GUI.Label(new Rect(0, 0, itemRect.width * aspect, itemRect.height * aspect), text);
 		GUI.EndGroup();
@@ -371,7 +372,7 @@ public class BaseGUIFunctions : MonoBehaviour {
 	{
 		bool ret = false;
 		bool push = false;
-		if (Input.GetMouseButton(0) && itemRect.Contains(Event.current.mousePosition))
+		if (Input.GetMouseButton(0) && CalcGuiRect(itemRect).Contains(Event.current.mousePosition))
 		{
 			push = true;
 			mLastMousePos = Event.current.mousePosition;

@@ -500,7 +500,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
     {
         switch (commandID)
         {
-            case 0:
+            case (int)CONTROL_CMD_ID.COINPACK_1:
             {
                 if (gameSettings.MonetaryAndroidItems.Count >= 1)
                 {
@@ -510,7 +510,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
                 }
             }
                 break;
-            case 1:
+            case (int)CONTROL_CMD_ID.COINPACK_2:
             {
                 if (gameSettings.MonetaryAndroidItems.Count >= 2)
                 {
@@ -520,7 +520,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
                 }
             }
                 break;
-            case 2:
+            case (int)CONTROL_CMD_ID.COINPACK_3:
             {
                 if (gameSettings.MonetaryAndroidItems.Count >= 3)
                 {
@@ -530,7 +530,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
                 }
             }
                 break;
-            case 3:
+            case (int)CONTROL_CMD_ID.COINPACK_4:
             {
                 if (gameSettings.MonetaryAndroidItems.Count >= 4)
                 {
@@ -540,7 +540,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
                 }
             }
                 break;
-            case 4:
+            case (int)CONTROL_CMD_ID.COINPACK_5:
             {
                 if (gameSettings.MonetaryAndroidItems.Count >= 5)
                 {
@@ -549,7 +549,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
                 }
             }
                 break;
-            case 5:
+            case (int)CONTROL_CMD_ID.COINPACK_6:
             {
                 if (gameSettings.MonetaryAndroidItems.Count >= 6)
                 {

@@ -615,37 +615,37 @@ public class LevelGUI : MonoBehaviour
 
     public void OnClick_CoinshopCoin01()
     {
-        gM.HandleCommand(0, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_1, null);
     }
 
 
     public void OnClick_CoinshopCoin02()
     {
-        gM.HandleCommand(1, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_2, null);
     }
 
 
     public void OnClick_CoinshopCoin03()
     {
-        gM.HandleCommand(2, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_3, null);
     }
 
 
     public void OnClick_CoinshopCoin04()
     {
-        gM.HandleCommand(3, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_4, null);
     }
 
 
     public void OnClick_CoinshopCoin05()
     {
-        gM.HandleCommand(4, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_5, null);
     }
 
 
     public void OnClick_CoinshopCoin06()
     {
-        gM.HandleCommand(5, null);
+        gM.HandleCommand((int)CONTROL_CMD_ID.COINPACK_6, null);
     }
 
     /*** Private Sector ***/

@@ -377,7 +377,7 @@ public class BaseGUIFunctions : MonoBehaviour {
 			push = true;
 			mLastMousePos = Event.current.mousePosition;
 		}
-		GUI.BeginGroup(CalcGuiRect(new Rect(itemRect.x, itemRect.y, itemRect.width, itemRect.height)));
+		GUI.BeginGroup(CalcGuiRect(itemRect));
 		// The button image always comes from atlas cell (550, 975) whatever itemRect says.
 		if (GUI.Button(CalcMapRect(550, 975), string.Empty, style))
 		{

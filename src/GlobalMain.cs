@@ -344,7 +344,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            var isClosed = AdTapsy.CloseAd();
+            AdTapsy.CloseAd();
         }
 
     }
@@ -441,9 +441,8 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
         //Save Best Time
         if (PlayerCurLevelBestTime > CurrentFullLapTime || PlayerCurLevelBestTime <= 0)
         {
-            var newBestTime = CurrentFullLapTime;
-            mGameData.CurrentLevelData.BestLevelTime = newBestTime;
-            PlayerCurLevelBestTime = newBestTime;
+            mGameData.CurrentLevelData.BestLevelTime = CurrentFullLapTime;
+            PlayerCurLevelBestTime = CurrentFullLapTime;
         }
 
         //Calculate Stars
@@ -566,7 +565,6 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
         Debug.Log("purchase: " + productId);
 
         int coins = -1;
-        string userKey = String.Empty;
         foreach (var val in gameSettings.MonetaryAndroidItems)
         {
             if (val.Key.CompareTo(productId) == 0)
@@ -596,7 +594,6 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
         Debug.Log("purchase refund: " + productId);
         
         int coins = -1;
-        string userKey = String.Empty;
         foreach (var val in gameSettings.MonetaryAndroidItems)
         {
             if (val.Key.CompareTo(productId) == 0)

@@ -652,7 +652,7 @@ public class LevelGui : MonoBehaviour
             if (gM.IsLevelCompletted == false)
             {
                 /* Ingame time update method */
-                if ((GlobalMain)gM != null)
+                if (gM != null)
                 {
                     ElapsedMapTime = gM.CurrentLapTime;
                 }
@@ -661,7 +661,7 @@ public class LevelGui : MonoBehaviour
                 lapTimeLabel.text = LevelData.GetTimeString(CurrentTimeFormatText, ElapsedMapTime);
                 lapTimeLabel.Update();
 
-                collectedCoinsLabel.text = String.Format(PlayerCoinFormatText, ((GlobalMain)gM != null) ? gM.PlayerCollectedCoinInGame : 0);
+                collectedCoinsLabel.text = String.Format(PlayerCoinFormatText, (gM != null) ? gM.PlayerCollectedCoinInGame : 0);
                 collectedCoinsLabel.Update();
             }
 
@@ -904,10 +904,10 @@ public class LevelGui : MonoBehaviour
         }
 
         // Show all needed data
-        rfLapTimeLabel.text = LevelData.GetTimeString(CurrentTimeFormatText, (long)gM.CurrentFullLapTime);
+        rfLapTimeLabel.text = LevelData.GetTimeString(CurrentTimeFormatText, gM.CurrentFullLapTime);
         rfLapTimeLabel.Update();
 
-        rfPlayTimeLabel.text = LevelData.GetTimeString(Localization.Localize("PLAYTIME_TEXT"), (long)gM.CurrentLapTime);
+        rfPlayTimeLabel.text = LevelData.GetTimeString(Localization.Localize("PLAYTIME_TEXT"), gM.CurrentLapTime);
         rfPlayTimeLabel.Update();
 
         // The penalty shown depends on the number of tractors bought, which is used as an index
@@ -922,7 +922,7 @@ public class LevelGui : MonoBehaviour
         rfCurrentTrackLabel.Update();
 
         rfAllTimeBestLabel.text = LevelData.GetTimeString(Localization.Localize("ALLTIME_BEST_TEXT"),
-                                                                            (long)gM.PlayerCurLevelBestTime);
+                                                                            gM.PlayerCurLevelBestTime);
         rfAllTimeBestLabel.Update();
 
         rfCollectedCoinsLabel.text = string.Format(Localization.Localize("COLLECTED_COINS"), mGUICollectedCoinCount);

@@ -412,12 +412,12 @@ public class BaseGUIFunctions : MonoBehaviour {
 		// With a 300 wide track and 40 wide knob, 50 puts the knob 130 units from the track's left
 		// edge.
 		float btnOffset = (float)((bgItemRect.width - btnItemRect.width) / 100.0 * sliderValue);
-		Rect mBullRect = bgItemRect; 
-		mBullRect.x = CenterLeft + btnOffset;
-		mBullRect.y = CenterTop - btnItemRect.height / 2.0f;
-		mBullRect.width = btnItemRect.width;
-		mBullRect.height = btnItemRect.height;
-		Rect itemGuiRect = CalcGuiRect(mBullRect);
+		Rect btnRect = bgItemRect; 
+		btnRect.x = CenterLeft + btnOffset;
+		btnRect.y = CenterTop - btnItemRect.height / 2.0f;
+		btnRect.width = btnItemRect.width;
+		btnRect.height = btnItemRect.height;
+		Rect itemGuiRect = CalcGuiRect(btnRect);
 		
 		if (Input.GetMouseButton(0))
 		{

@@ -241,10 +241,9 @@ public class CarControll : MonoBehaviour {
 	void CalculateSpeed()
 	{
 		float backWheelRPM = (BackLeftWheel.rpm + BackRightWheel.rpm) / 2;
-		// Despite the name this is rpm divided by radius; the factor 2 * 3.6 * 60 / 1000 turns the
-		// result into the value shown as speed.
-		float wheelCicunference = backWheelRPM / BackLeftWheel.radius;
-		speed = wheelCicunference * 2 * 3.6f * 60 / 1000;
+		// The factor 2 * 3.6 * 60 / 1000 turns rpm divided by radius into the value shown as speed.
+		float rpmPerRadius = backWheelRPM / BackLeftWheel.radius;
+		speed = rpmPerRadius * 2 * 3.6f * 60 / 1000;
 	}
 
 	private void OnPauseGame()

@@ -19,7 +19,7 @@ public class GameData
 	public float MusicValue = 0.8f;
 	public bool bHqTerrain = true;
 	public float TiltSensitivity = 0.5f;
-	public bool bTiltSensitivity = false;
+	public bool bUseTiltSteering = false;
 	public bool bShowNewOptionsMessage = true;
 	public List<LevelData> MapsLevelData;
 	public List<LevelData> MapsReverseLevelData;
@@ -136,7 +136,7 @@ public class GameData
 				fs.Write(SoundFxValue);
 				fs.Write(MusicValue);
 				fs.Write(TiltSensitivity);
-				fs.Write(bTiltSensitivity);
+				fs.Write(bUseTiltSteering);
 				fs.Write(PlayerCoins);
 				fs.Write(PlayerBoughtTractorNum);
 				fs.Write(PlayerBoughtCoins);
@@ -188,7 +188,7 @@ public class GameData
 					else if (SaveMarker == "SR24")
 					{
 						TiltSensitivity = fs.ReadSingle();
-						bTiltSensitivity = fs.ReadBoolean();
+						bUseTiltSteering = fs.ReadBoolean();
 						bShowNewOptionsMessage = false;
 					}
 					

@@ -85,8 +85,8 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
 
     public bool bUseTiltSteering
     {
-        get { return mGameData.bTiltSensitivity; }
-        set { mGameData.bTiltSensitivity = value; }
+        get { return mGameData.bUseTiltSteering; }
+        set { mGameData.bUseTiltSteering = value; }
     }
     
     public bool bShowNewOptionsMessage

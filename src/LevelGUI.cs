@@ -117,17 +117,17 @@ public class LevelGUI : MonoBehaviour
             mPlayerObject.transform.Rotate(Vector3.up, 180.0f, Space.Self);
         }
 
-        long bestTimeInSec = 0;
+        long bestTime = 0;
 
         if (gM != null)
         {
-            bestTimeInSec = gM.PlayerCurLevelBestTime;
+            bestTime = gM.PlayerCurLevelBestTime;
         }
 
         //Display best time if any
-        if (bestTimeInSec > 0)
+        if (bestTime > 0)
         {
-            bestTimeLabel.text = LevelData.GetTimeString(Localization.Localize("GUI_TOP_RECORD_TEXT"), bestTimeInSec);
+            bestTimeLabel.text = LevelData.GetTimeString(Localization.Localize("GUI_TOP_RECORD_TEXT"), bestTime);
             bestTimeLabel.Update();
         }
         else
@@ -141,7 +141,7 @@ public class LevelGUI : MonoBehaviour
 
 
         //Start with Tutorial view (in ingame state) for the first and only first round
-        if(gM.SelectedLevelNr == 0 && bestTimeInSec == 0 && !gM.IsReverseTrackSelected)
+        if(gM.SelectedLevelNr == 0 && bestTime == 0 && !gM.IsReverseTrackSelected)
         { 
             GameNavigation.SetGameState(GAME_STATE.INGAME_TUTORIAL);
         }
@@ -197,18 +197,18 @@ public class LevelGUI : MonoBehaviour
                 gM.mCurrentPlayCameraMode = CAMERA_MODE.LEFT;
             }
 
-            CameraAttacher cameraTag = (CameraAttacher)FindObjectOfType(typeof(CameraAttacher));
-            CarSmoothFollow smoothTag = (CarSmoothFollow)FindObjectOfType(typeof(CarSmoothFollow));
+            CameraAttacher cameraAttacher = (CameraAttacher)FindObjectOfType(typeof(CameraAttacher));
+            CarSmoothFollow smoothFollow = (CarSmoothFollow)FindObjectOfType(typeof(CarSmoothFollow));
 
             if (gM.mCurrentPlayCameraMode == CAMERA_MODE.LEFT)
             {
-                cameraTag.enabled = true;
-                smoothTag.enabled = false;
+                cameraAttacher.enabled = true;
+                smoothFollow.enabled = false;
             }
             else
             {
-                cameraTag.enabled = false;
-                smoothTag.enabled = true;
+                cameraAttacher.enabled = false;
+                smoothFollow.enabled = true;
             }
         }
     }

@@ -248,10 +248,10 @@ public class LevelGui : MonoBehaviour
     {
         // The mode changes only when the toggle and the current camera mode disagree. Calling this
         // from Awake therefore lines up the camera with the toggle without flipping it.
-        bool cameraType1 = (gM.mCurrentPlayCameraMode == CAMERA_MODE.LEFT);
-        bool cameraType2 = cameraRCToggle.value;
+        bool current = (gM.mCurrentPlayCameraMode == CAMERA_MODE.LEFT);
+        bool target = cameraRCToggle.value;
 
-        if (cameraType1 != cameraType2)
+        if (current != target)
         {
             if (gM.mCurrentPlayCameraMode == CAMERA_MODE.LEFT)
             {

@@ -87,7 +87,7 @@ public class MenuTests
 		Assert.Equal(0.3f, saved.MusicValue, 3);
 		Assert.Equal(0.2f, saved.SoundFxValue, 3);
 		Assert.Equal(0.9f, saved.TiltSensitivity, 3);
-		Assert.True(saved.bTiltSensitivity);
+		Assert.True(saved.bUseTiltSteering);
 	}
 
 	[Fact]

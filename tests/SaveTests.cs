@@ -36,7 +36,7 @@ public class SaveTests
 		Game.Start();
 		GameData data = Game.Global.mGameData;
 		Assert.Equal(0.7f, data.TiltSensitivity);
-		Assert.False(data.bTiltSensitivity);
+		Assert.False(data.bUseTiltSteering);
 		Assert.True(data.bShowNewOptionsMessage);
 		Assert.Equal(321, data.PlayerCoins);
 		Assert.Equal(9, data.MapsLevelData.Count);

@@ -32,7 +32,7 @@ public class CarControll : MonoBehaviour {
 	public float speedButtons = 0.0f;
 	public float steerButtons = 0.0f;
 	
-	private Vector3 mLastAccelerationEvent = new Vector3(0f, 0f, 0f);
+	private Vector3 mLastAccelerationEvent = Vector3.zero;
 
 	public float speed = 0.0f;
 	
@@ -81,8 +81,8 @@ public class CarControll : MonoBehaviour {
 		CameramoveUp = false;
 		Rigidbody bike = GetComponent<Rigidbody>();
 		bike.isKinematic = false;
-		bike.velocity = new Vector3(0f, 0f, 0f);
-		bike.angularVelocity = new Vector3(0f, 0f, 0f);
+		bike.velocity = Vector3.zero;
+		bike.angularVelocity = Vector3.zero;
 		bike.WakeUp();
 	}
 	
@@ -276,8 +276,8 @@ public class CarControll : MonoBehaviour {
 	public void StopTractor()
 	{
 		Rigidbody bike = GetComponent<Rigidbody>();
-		bike.velocity = new Vector3(0f, 0f, 0f);
-		bike.angularVelocity = new Vector3(0f, 0f, 0f);
+		bike.velocity = Vector3.zero;
+		bike.angularVelocity = Vector3.zero;
 		BackLeftWheel.motorTorque = 0;
 		BackRightWheel.motorTorque = 0;
 		// A very large brake torque locks the rear wheels; Update does the same each frame while

@@ -565,6 +565,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
         Debug.Log("purchase: " + productId);
 
         int coins = -1;
+        string userKey = String.Empty;
         foreach (var val in gameSettings.MonetaryAndroidItems)
         {
             if (val.Key.CompareTo(productId) == 0)
@@ -594,6 +595,7 @@ public class GlobalMain : MonoBehaviour, IABListenerInterface
         Debug.Log("purchase refund: " + productId);
         
         int coins = -1;
+        string userKey = String.Empty;
         foreach (var val in gameSettings.MonetaryAndroidItems)
         {
             if (val.Key.CompareTo(productId) == 0)

@@ -77,10 +77,10 @@ public class IABEventListenerBehaviour : MonoBehaviour {
 		{ 
 			if(p.purchaseState != GooglePurchase.GooglePurchaseState.Cancelled) {
 				// purchases older than one day are consumed
-				DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0);
-				var purchaseDate = unixEpoch.AddSeconds(p.purchaseTime/1000);
+				DateTime dt_2001 = new DateTime(1970, 1, 1, 0, 0, 0);
+				var dtt = dt_2001.AddSeconds(p.purchaseTime/1000);
 				
-				if((DateTime.UtcNow - purchaseDate).Days < 1) {
+				if((DateTime.UtcNow - dtt).Days < 1) {
 					//it is not time out. Process init purchase
 					Debug.Log("IABEventListenerBehaviour: inventory processign unprocessed order " + p);
 					purchaseInitSucceededEvent(p);

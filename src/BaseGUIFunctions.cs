@@ -372,12 +372,13 @@ public class BaseGUIFunctions : MonoBehaviour {
 	{
 		bool ret = false;
 		bool push = false;
-		if (Input.GetMouseButton(0) && CalcGuiRect(itemRect).Contains(Event.current.mousePosition))
+		Rect itemGuiRect = CalcGuiRect(itemRect);
+		if (Input.GetMouseButton(0) && itemGuiRect.Contains(Event.current.mousePosition))
 		{
 			push = true;
 			mLastMousePos = Event.current.mousePosition;
 		}
-		GUI.BeginGroup(CalcGuiRect(itemRect));
+		GUI.BeginGroup(itemGuiRect);
 		// The button image always comes from atlas cell (550, 975) whatever itemRect says.
 		if (GUI.Button(CalcMapRect(550, 975), string.Empty, style))
 		{

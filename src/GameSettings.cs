@@ -7,19 +7,19 @@ public class GameSettings : MonoBehaviour
 	public List<MonetaryItem> MonetaryAndroidItems;
 	public List<MonetaryItem> MonetaryIOSItems;
 	
-	[HeaderAttribute("Android Settings")]
+	[Header("Android Settings")]
 	public string AndroidMarketKey = string.Empty;
 	public string AndroidMoreGamesURL = string.Empty;
 	public string AndroidFacebookURL = string.Empty;
 	
-	[HeaderAttribute("iOS Settings")]
-	[SpaceAttribute(15)]
+	[Header("iOS Settings")]
+	[Space(15)]
 	public string StoreKitIOSKey = string.Empty;
 	public string iOSMoreGamesLink = string.Empty;
 	public string iOSFacebookURL = string.Empty;
 	
-	[HeaderAttribute("AdTapsy Settings")]
-	[SpaceAttribute(15)]
+	[Header("AdTapsy Settings")]
+	[Space(15)]
 	public string AdTapsyAndroidAppID = string.Empty;
 	public string AdTapsyIOSAppID = string.Empty;
 	public bool AdTapsyRewardedVideoPrePopupEnabled = false;
@@ -28,7 +28,7 @@ public class GameSettings : MonoBehaviour
 	public int AdTapsyRewardedVideoAmount = 10;
 	public int AdTapsyMinElapsedTimeBetweenAdsInSeconds = 30;
 	
-	[SpaceAttribute(15)]
+	[Space(15)]
 	private static object _instance;
 	
 	public void Awake()

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class TrackItemBehaviour : MonoBehaviour {	
-	public UnityEngine.GameObject[] TrackLevelImages;
+	public GameObject[] TrackLevelImages;
 	public GameObject[] TrackLevelStarImages;
 	public UILabel TrackLevelLabel;
 

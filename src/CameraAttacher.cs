@@ -109,7 +109,7 @@ public class CameraAttacher : MonoBehaviour
 	 
 		// Set the position of the camera on the x-z plane to:
 		// distance meters behind the target
-		newTarget = new Vector3(target.position.x, target.position.y, target.position.z);
+		newTarget = target.position;
 		transform.position = newTarget;
 		transform.position -= currentRotation * Vector3.left * distance;
 	 

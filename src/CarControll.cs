@@ -79,11 +79,11 @@ public class CarControll : MonoBehaviour {
 		CurrentGear = 0;
 		bBreak = true;
 		CameramoveUp = false;
-		Rigidbody bike = GetComponent<Rigidbody>();
-		bike.isKinematic = false;
-		bike.velocity = Vector3.zero;
-		bike.angularVelocity = Vector3.zero;
-		bike.WakeUp();
+		Rigidbody body = GetComponent<Rigidbody>();
+		body.isKinematic = false;
+		body.velocity = Vector3.zero;
+		body.angularVelocity = Vector3.zero;
+		body.WakeUp();
 	}
 	
 	void usePeadals()
@@ -252,12 +252,12 @@ public class CarControll : MonoBehaviour {
 		// that arrives late does nothing.
 		if (this == null)
 			return;
-		Rigidbody bike = GetComponent<Rigidbody>();
-		saveVelocity = bike.velocity;
-		saveAngularVelocity = bike.angularVelocity;
+		Rigidbody body = GetComponent<Rigidbody>();
+		saveVelocity = body.velocity;
+		saveAngularVelocity = body.angularVelocity;
 		// Velocities are stored before the body goes kinematic so that OnResumeGame can give back
 		// the same motion.
-		bike.isKinematic = true;
+		body.isKinematic = true;
 		bPause = true;
 	}
 	
@@ -266,18 +266,18 @@ public class CarControll : MonoBehaviour {
 		if (this == null)
 			return;
 		bPause = false;
-		Rigidbody bike = GetComponent<Rigidbody>();
-		bike.isKinematic = false;
-		bike.velocity = saveVelocity;
-		bike.angularVelocity = saveAngularVelocity;
-		bike.WakeUp();
+		Rigidbody body = GetComponent<Rigidbody>();
+		body.isKinematic = false;
+		body.velocity = saveVelocity;
+		body.angularVelocity = saveAngularVelocity;
+		body.WakeUp();
 	}
 	
 	public void StopTractor()
 	{
-		Rigidbody bike = GetComponent<Rigidbody>();
-		bike.velocity = Vector3.zero;
-		bike.angularVelocity = Vector3.zero;
+		Rigidbody body = GetComponent<Rigidbody>();
+		body.velocity = Vector3.zero;
+		body.angularVelocity = Vector3.zero;
 		BackLeftWheel.motorTorque = 0;
 		BackRightWheel.motorTorque = 0;
 		// A very large brake torque locks the rear wheels; Update does the same each frame while
@@ -288,7 +288,7 @@ public class CarControll : MonoBehaviour {
 
 	void Update()
 	{
-		Rigidbody bike = GetComponent<Rigidbody>();
+		Rigidbody body = GetComponent<Rigidbody>();
 		
 		if (gMain != null)
 		{
@@ -311,9 +311,9 @@ public class CarControll : MonoBehaviour {
 		}
 		// Only set when the marker has moved, since setting centerOfMass changes the rigidbody's
 		// mass properties.
-		if (bike.centerOfMass != MassCenter.transform.localPosition)
+		if (body.centerOfMass != MassCenter.transform.localPosition)
 		{
-			bike.centerOfMass = MassCenter.transform.localPosition;
+			body.centerOfMass = MassCenter.transform.localPosition;
 		}
 		
 		if (bPause == true)
@@ -338,7 +338,7 @@ public class CarControll : MonoBehaviour {
 		
 		// bBreak, set by Restart, holds the wheels locked until the body has almost no speed
 		// (magnitude below 1), then lets go of both brakes.
-		if ((int)bike.velocity.magnitude == 0 && bBreak == true)
+		if ((int)body.velocity.magnitude == 0 && bBreak == true)
 		{
 			bBreak = false;
 			BackLeftWheel.brakeTorque = 0.0f;

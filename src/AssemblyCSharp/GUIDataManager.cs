@@ -75,7 +75,7 @@ namespace AssemblyCSharp
 		private static Dictionary<string, GUIBounds> LoadGUIXML( string xmlName )
 		{
 		
-			Dictionary<string, GUIBounds> srGUI = new Dictionary<string, GUIBounds>();
+			Dictionary<string, GUIBounds> guiItems = new Dictionary<string, GUIBounds>();
 			TextAsset xmltext;
 				
 			// Loads Resources/raw/<name>; a missing asset leaves xmltext null and LoadXml throws.
@@ -104,7 +104,7 @@ namespace AssemblyCSharp
 					try{
 						// A duplicate name within one file is logged and the first entry kept; the
 						// loop continues.
-						srGUI.Add(name, new GUIBounds() { Left = left, Top = top, Width = width, Height = height });
+						guiItems.Add(name, new GUIBounds() { Left = left, Top = top, Width = width, Height = height });
 						
 					} catch (System.Exception e){
 						
@@ -116,7 +116,7 @@ namespace AssemblyCSharp
 					node = node.NextSibling;
 				}
 			}
-			return srGUI;
+			return guiItems;
 		}
 
 		

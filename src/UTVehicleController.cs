@@ -21,10 +21,10 @@ public class UtProperties : MonoBehaviour {
 	public float AntiRoll = 5000f;
 	
 	void Start () {
-		Rigidbody comR= GetComponent<Rigidbody>();
+		Rigidbody body= GetComponent<Rigidbody>();
 		
 		// Set centroid bias to make some collisions less 'wild'
-		comR.centerOfMass = new  Vector3(0.0f,-0.5f,0.0f);
+		body.centerOfMass = new  Vector3(0.0f,-0.5f,0.0f);
 	}
 	
 	void Update () {
